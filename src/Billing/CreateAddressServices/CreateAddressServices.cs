@@ -2,12 +2,8 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Welririx.Utility;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.User.Component;
-using Welririx.Core.Application;
-using Welririx.Utility.ListOfValues;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 

@@ -3,12 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Business.Interfaces;
 using Welririx.Core.Data;
 using Welririx.Core.Data.Paging;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.UIFramework;
 using Welririx.MeterManagement.Water;
 using Welririx.UI.Web.Controls;
 
@@ -18,49 +16,15 @@ namespace Welririx.Billing
     {
         #region Constants
 
-        private const string m_MANAGESERVICEDEFINITIONAPPLETMoniker		= "Welririx.Billing.ManageServiceDefinitionApplet";
-        private const string m_ADDRESSTEMPLATETEMPLATEIDSEARCHAPPLETMoniker = "Welririx.Billing.AddressTemplateTemplateIDSearchApplet";
-        private const string m_ADDRESSSEARCHApplet						= "Welririx.Property.AddressSearchApplet";
 
         //Data Components:
-        private const string m_ADDRESSTEMPLATE							= "AddressTemplate";
-        private const string m_ADDRESSTEMPLATESERVICE					= "AddressTemplateService";
-        private const string m_ROUTE									= "Route";
         //Associate ADDRESS TEMPLATE SERVICE SCREEN CONSTANTS
-        private const string m_ASSOCIATEADDRESSTEMPLATESERVICEPage		= "CreateAddressServicesManageService.aspx";
-        private const int m_WIDTH										= 533;
-        private const int m_HEIGHT										= 524;
-        private const string m_PAGETITLE								= "Service";
 
         //Page Validation
-        private const string m_gcComIdAddressKey						= "AddressKey";
-        private const string m_REQUIREDADDRESSTEMPLATE					= "REQUIREDAddressTemplate";
-        private const string m_INVALIDBILLINGROUTE						= "INVALIDBillingRoute";
-        private const string m_NOTCLICKEDLOADLINK						= "NOTCLICKEDLoadLink";
-        private const string m_REQUIREDSERVICE							= "REQUIREDService";
         //Controls:
-        private const string m_TEMPLATEIDEditBox						= "ebTemplateID";
-        private const string m_ACCOUNTFIELDSANDSERVICESUcc				= "uccAccountFieldsAndServices";
-        private const string m_SPECIFYDIFFERENTTEMPLATELabel				= "lblSpecifyDifferentTemplate";
-        private const string m_VIEWMODIFYACCOUNTFIELDSANDSERVICESLabel	= "lblViewModifyAccountFieldsAndServices";
-        private const string m_SERVICEEditBox							= "ebService";
-        private const string m_ADDRTMPLTSERVICESGrid					= "gdAddressTemplateServices";
         //Select Address Page
-        private const string m_ADDRESSGrid								= "grdAddress";
         //Route Edit Box
-        private const string m_ROUTEIDEditbox							= "ebRouteId";
-        private const string m_SERVICETYPEEditBox						= "ebServiceType";
-        private const string m_CONSUMPTIONBILLABLEEditBox				= "ebConsumptionBillable";
-        private const string m_LOADOREDITSERVICELable					= "lblLoadOrEditService";
-        private const string m_SERVICECLASS1EditBox						= "ebClass1";
-        private const string m_SERVICECLASS2EditBox						= "ebClass2";
-        private const string m_IMPERVIOUSAREAEditBox					= "ebImperviousArea";
         //SessionVariables:
-        private const string m_SVTemplateIDEnabled						= "TemplateIDEnabled";
-        private const string m_SVCurrentPage							= "CurrentPage";
-        private const string m_SVSelectedAddressKeys					= "AddressKeyArrayList";
-        private const string m_SVAddressSearchGridState					= "AddressSearchGridState";
-        private const string m_SVAddressAllowsDupSvc					= "AddressAllowsDupSvc";
         #endregion
 
         #region Methods

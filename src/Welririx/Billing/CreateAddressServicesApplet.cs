@@ -4,12 +4,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.WebParts;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Query;
-using Welririx.Diagnostics;
-using Welririx.Security;
 using Welririx.Core.Data;
 
 namespace Welririx.Billing

@@ -5,7 +5,6 @@ using Welririx.Core.Data;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 
-using Welririx.Core.Workflow;
 
 namespace Welririx.Billing
 {

@@ -2,9 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using ServerApplication = Welririx.Core.ServerApplication;
-using Welririx.Core.Workflow;
 using Welririx.Core;
-using Welririx.UI.Web.Server;
 using Welririx.UI.Web.Controls;
 
 namespace Welririx.Billing

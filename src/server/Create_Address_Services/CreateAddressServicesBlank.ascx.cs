@@ -1,9 +1,6 @@
 using ServerApplication = Welririx.Core.ServerApplication;
 using Welririx.Core;
 using Welririx.Core.Data;
-using Welririx.Core.Services.HandlerDesignPattern;
-using Welririx.Core.Workflow;
-using Welririx.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;

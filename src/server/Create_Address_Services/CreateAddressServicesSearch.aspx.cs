@@ -2,15 +2,9 @@ using System;
 using ServerApplication = Welririx.Core.ServerApplication;
 using Welririx.Core;
 using Welririx.Core.Data;
-using Welririx.Core.Services.ClientServer;
-using Welririx.Core.Services.HandlerDesignPattern;
-using Welririx.Core.Workflow;
-using Welririx.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Events.RuleSystem;
-using Welririx.UI.Web.Server;
 
 namespace Welririx.Billing
 {

@@ -2,7 +2,6 @@ using System;
 using ServerApplication = Welririx.Core.ServerApplication;
 using Welririx.Core;
 using Welririx.Core.Data;
-using Welririx.Core.Workflow;
 using Welririx.UI.Web.Controls;
 
 using Welririx.UI.Web.Events;

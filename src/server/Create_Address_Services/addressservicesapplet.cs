@@ -5,17 +5,9 @@ using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Services.ClientServer;
-using Welririx.Core.Services.HandlerDesignPattern;
-using Welririx.Core.Workflow;
-using Welririx.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Events.RuleSystem;
-using Welririx.UI.Web.Server;
-using Welririx.UI.Web.Services.ClientServer;
-using Welririx.LogManagement;
 using Welririx.AssetManagement;
 using Welririx.Billing;
 namespace Welririx.Billing

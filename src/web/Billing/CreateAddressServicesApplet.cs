@@ -6,7 +6,6 @@ namespace Welririx.Billing
 	using System.Web.UI;
 	using Welririx.Core;
 	using Welririx.Core.Business;
-	using Welririx.Core.Services;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 	

@@ -3,9 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Welririx.Core;
-using Welririx.Core.BusinessProcess;
-using Welririx.Core.UserMessages;
-using Welririx.Data;
 
 namespace Welririx.Billing
 {

@@ -4,10 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Welririx.Core;
-using Welririx.Core.BusinessProcess;
-using Welririx.Core.UserMessages;
-using Welririx.Data;
-using Welririx.Core.BusinessRules;
 using Welririx.UI.Web.Controls;
 
 namespace Welririx.Billing

@@ -3,20 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using Welririx.Core;
 using System.Data;
-using Welririx.Core.XML;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.Exceptions;
-using Welririx.Security;
 using Welririx.Core.Data.Paging;
-using Welririx.Core.Criteria;
-using Welririx.Core.Presentation;
 using Welririx.MeterManagement.Water;
-using LogLevel = Welririx.Core.Utility.Diagnostics.Log.Config.Definition.LogLevel;
-using Welririx.Core.Debug;
 
 
 namespace Welririx.Billing

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<wx:GroupArea id="gaGarbageQuantityField" runat="server" />

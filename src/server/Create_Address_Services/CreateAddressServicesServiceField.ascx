@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<wx:GroupArea id="gaServiceField" runat="server" Title="SERVICE FIELDS" />

@@ -28,7 +28,7 @@ namespace Welririx.UI.Web.Controls
         {
             m_objRoot = p_objGroupArea;
             m_objParent = p_objGroupArea;
-            m_lstOperations = new List<Operation>();
+            m_lstOperations = new List<Operation> { new Operation { Kind = "Title", Text = p_objGroupArea.Title } };
             Page objPage = p_objGroupArea.Page as Page;
             if (objPage != null && objPage.Frame != null) objPage.Frame.Dynamic[p_objGroupArea.ID] = m_lstOperations;
         }
@@ -61,6 +61,7 @@ namespace Welririx.UI.Web.Controls
             Control objControl = null;
             switch (p_objOperation.Kind)
             {
+                case "Title": m_objRoot.Title = p_objOperation.Text; return Result.Success;
                 case "Default": m_objParent = m_objRoot; return Result.Success;
                 case "Parent": m_objParent = Page.Find(m_objRoot, p_objOperation.ID) ?? m_objRoot; return Result.Success;
                 case "GroupArea": objControl = new GroupArea { ID = p_objOperation.ID, LayoutStyle = p_objOperation.Layout }; break;

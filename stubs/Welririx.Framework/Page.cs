@@ -94,6 +94,11 @@ namespace Welririx.UI.Web.Controls
         {
             UserControlContainer objContainer = Find(this, p_strContainerID) as UserControlContainer;
             if (objContainer == null) return new Result(Applet, 1, ResultSeverity.Error, "No container " + p_strContainerID + " on this view.");
+            foreach (Control objOld in All(objContainer))
+            {
+                Frame.ControlValues.Remove(objOld.ID ?? "");
+                Frame.Dynamic.Remove(objOld.ID ?? "");
+            }
             objContainer.Controls.Clear();
             Control objControl = LoadControl(p_strUrl);
             objControl.ID = p_strContainerID + "_view";

@@ -422,7 +422,7 @@ namespace Welririx.Billing
                                         {
                                             p_bIsValidServiceDefinition = true;
                                             p_objResult += RenderServiceQtyAndGarbageFieldSection(p_objAddressTemplateService);
-                                            if (p_objResult.IsSuccess && !(p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.Meter) || p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.IrrigationIMPROVED)))
+                                            if (p_objResult.IsSuccess && !(p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.Quantity) || p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.Garbage)))
                                             {
                                                 p_objResult += SwapView(m_QUANTITYGARBAGEFIELDUcc, PagePath + "/CreateAddressServicesBlank.ascx");
                                             }

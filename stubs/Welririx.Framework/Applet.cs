@@ -12,6 +12,8 @@ using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Welririx.Billing.Tests")]
+
 namespace Welririx.UI.Web.Events
 {
     /// <summary>An applet method called back with what the user chose.</summary>

@@ -234,7 +234,7 @@ namespace Welririx.UI.Web.Controls
             Frame.Commands.Clear();
             ApplyAttributes();
             Register(this);
-            string strTop = "<input type=\"hidden\" name=\"__wxchange\" value=\"\" />"
+            string strTop = "<input type=\"hidden\" name=\"__wxchange\" value=\"\" /><button type=\"submit\" name=\"__wx\" value=\"\" style=\"display:none\"></button>"
                 + string.Concat(Frame.Messages.Select(m => "<p class=\"error\" style=\"color:red\">" + HttpUtility.HtmlEncode(m) + "</p>"));
             if (Frame.MessageBox != null)
             {

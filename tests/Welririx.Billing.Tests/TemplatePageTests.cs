@@ -75,7 +75,9 @@ namespace Welririx.Billing.Tests
             Assert.Contains("Units factor [1] QUANTITY FIELDS Dwelling units - Units at the address Apartments [1] (1-5) Suites [0] (0-?)", objBrowser.Text);
             objBrowser.Post("btnSave", "ebQtyItemAtAddress2", "6");
             Assert.Contains("Apartments [6] Enter a value from 1 to 5.", objBrowser.Text);
-            objBrowser.Post("btnSave", "ebQtyItemAtAddress2", "4");
+            objBrowser.Post("btnSave", "ebQtyItemAtAddress2", "4", "ebQtyItemAtAddress3", "10000");
+            Assert.Contains("Suites [10000] The value must be between 0 and ?.", objBrowser.Text);
+            objBrowser.Post("btnSave", "ebQtyItemAtAddress2", "4", "ebQtyItemAtAddress3", "0");
             Assert.Contains("3 7 UNITS NORTH RES", Services(objBrowser));
             objBrowser.Post("gdAddressTemplateServices|edit|7");
             Assert.Contains("Apartments [4] (1-5)", objBrowser.Text);

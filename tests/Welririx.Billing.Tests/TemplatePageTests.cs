@@ -141,12 +141,24 @@ namespace Welririx.Billing.Tests
         }
 
         [Fact]
+        public void EditingAServiceSavesItsNewValues()
+        {
+            Browser objBrowser = WithTemplate("RESBASIC").Post("gdAddressTemplateServices|edit|2");
+            Assert.Contains("Apartments [2] (1-5)", objBrowser.Text);
+            Assert.True(objBrowser.IsDisabled("ebService"));
+            objBrowser.Post("btnSave", "ebQtyItemAtAddress2", "5").Post("gdAddressTemplateServices|edit|2");
+            Assert.Contains("Apartments [5] (1-5)", objBrowser.Text);
+        }
+
+        [Fact]
         public void DeleteAndRearrangeRenumberTheDisplayOrders()
         {
             Browser objBrowser = WithTemplate("RESBASIC").Post("gdAddressTemplateServices|delete|2");
             Assert.Equal("1 3 REFUSE NORTH RES Edit Delete Up 2 4 SEWER NORTH RES Edit Delete Up", Services(objBrowser));
             objBrowser.Post("gdAddressTemplateServices|up|4");
             Assert.Equal("1 4 SEWER NORTH RES Edit Delete Up 2 3 REFUSE NORTH RES Edit Delete Up", Services(objBrowser));
+            objBrowser.Post("btnGenerate");
+            Assert.Equal("1", Site.Scalar("SELECT displayorder FROM billing.addressservice WHERE addrkey = 2 AND serviceoptionskey = 5"));
         }
     }
 }

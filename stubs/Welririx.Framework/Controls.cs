@@ -139,7 +139,6 @@ namespace Welririx.UI.Web.Controls
         public TextFormats Format { get; set; }
         public string MaxValue { get; set; }
         public string MinValue { get; set; }
-        public int MaxLength { get; set; }
         public string PopupEvent { get; set; }
         public string ChangeEvent { get; set; }
         public string ToolTipText { get; set; }
@@ -177,7 +176,7 @@ namespace Welririx.UI.Web.Controls
             string strMessage;
             writer.Write("<span class=\"eb\">" + (string.IsNullOrEmpty(Caption) ? "" : "<label for=\"" + ID + "\">" + HttpUtility.HtmlEncode(Caption) + "</label> ")
                 + "<input type=\"text\" id=\"" + ID + "\" name=\"" + ID + "\" value=\"" + Encode(objPage.Frame.ControlValues[ID]) + "\" title=\"" + Encode(ToolTipText) + "\""
-                + (IsEnabled ? "" : " disabled") + (MaxLength > 0 ? " maxlength=\"" + MaxLength + "\"" : "") + (objPage.FocusID == ID ? " autofocus" : "")
+                + (IsEnabled ? "" : " disabled") + (objPage.FocusID == ID ? " autofocus" : "")
                 + (string.IsNullOrEmpty(ChangeEvent) ? "" : " onchange=\"this.form.__wxchange.value=this.name;this.form.submit()\"") + " />"
                 + (string.IsNullOrEmpty(PopupEvent) ? "" : " " + EventButton(ID + "|popup", "...", IsEnabled))
                 + (objPage.ValidationMessages.TryGetValue(ID, out strMessage) ? " <span class=\"msg\" style=\"color:red\">" + HttpUtility.HtmlEncode(strMessage) + "</span>" : "")

@@ -134,7 +134,7 @@ namespace Welririx.UI.Web
 
         public object GetControlValueContaining(string p_strPart)
         {
-            string strKey = Keys().FirstOrDefault(k => k == p_strPart) ?? Keys().FirstOrDefault(k => k.Contains(p_strPart));
+            string strKey = KeyContaining(p_strPart);
             return strKey == null ? null : VContext.ControlValues[strKey];
         }
 
@@ -148,7 +148,7 @@ namespace Welririx.UI.Web
 
         public Result SetControlValueContaining(string p_strPart, object p_objValue)
         {
-            string strKey = Keys().FirstOrDefault(k => k == p_strPart) ?? Keys().FirstOrDefault(k => k.Contains(p_strPart)) ?? p_strPart;
+            string strKey = KeyContaining(p_strPart) ?? p_strPart;
             return SetControlValue(strKey, Converter.CastToString(p_objValue));
         }
 
@@ -163,7 +163,12 @@ namespace Welririx.UI.Web
 
         public bool ValidatePageControls() { return Page == null || Page.ValidateEditBoxes(); }
 
-        private List<string> Keys() { return VContext.ControlValues.Keys.Cast<object>().Select(Converter.CastToString).OrderBy(k => k).ToList(); }
+        /// <summary>The control name equal to p_strPart, else the first (in order) that contains it; null when none does.</summary>
+        private string KeyContaining(string p_strPart)
+        {
+            List<string> lstKeys = VContext.ControlValues.Keys.Cast<object>().Select(Converter.CastToString).OrderBy(k => k).ToList();
+            return lstKeys.FirstOrDefault(k => k == p_strPart) ?? lstKeys.FirstOrDefault(k => k.Contains(p_strPart));
+        }
 
         /// <summary>Writes a value to the "Component.Property.Path" of a CompList component; false when it has none.</summary>
         internal bool WriteBinding(string p_strBinding, object p_objValue)

@@ -110,7 +110,7 @@ namespace Welririx.Core.Business
         private static IEnumerable<PropertyInfo> CopiedProperties(Type p_typComponent)
         {
             return p_typComponent.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                .Where(p => p.GetIndexParameters().Length == 0 && p.Name != "CurrentUser" && p.Name != "Count"
+                .Where(p => p.Name != "CurrentUser"
                             && (p.CanWrite || typeof(IBusinessComponent).IsAssignableFrom(p.PropertyType)))
                 .OrderBy(p => p.Name.EndsWith("Key") ? 0 : 1);
         }
@@ -186,7 +186,7 @@ namespace Welririx.Core.Business
         }
 
         /// <summary>Fills the collection with one item for each row the query returns.</summary>
-        protected Result LoadItems(string p_strSql, params object[] p_objArgs)
+        public Result LoadItems(string p_strSql, params object[] p_objArgs)
         {
             m_lstItems.Clear();
             DataTable objTable;

@@ -189,10 +189,7 @@ namespace Welririx.Billing
         public int QuantityAtAddress { get; set; }
     }
 
-    public class AddressTemplateQtyItemCollection : BusinessCollection<AddressTemplateQtyItem>, IAddressTemplateQtyItemCollection
-    {
-        internal new Result LoadItems(string p_strSql, params object[] p_objArgs) { return base.LoadItems(p_strSql, p_objArgs); }
-    }
+    public class AddressTemplateQtyItemCollection : BusinessCollection<AddressTemplateQtyItem>, IAddressTemplateQtyItemCollection { }
 
     public class AddressTemplateGarbageField : BusinessComponent, IAddressTemplateGarbageField
     {
@@ -228,9 +225,6 @@ namespace Welririx.Billing
         public int QuantityAtAddress { get; set; }
     }
 
-    public class AddressTemplateGarbageItemCollection : BusinessCollection<AddressTemplateGarbageItem>, IAddressTemplateGarbageItemCollection
-    {
-        internal new Result LoadItems(string p_strSql, params object[] p_objArgs) { return base.LoadItems(p_strSql, p_objArgs); }
-    }
+    public class AddressTemplateGarbageItemCollection : BusinessCollection<AddressTemplateGarbageItem>, IAddressTemplateGarbageItemCollection { }
     #endregion
 }

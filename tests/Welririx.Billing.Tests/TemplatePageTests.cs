@@ -146,8 +146,10 @@ namespace Welririx.Billing.Tests
             Browser objBrowser = WithTemplate("RESBASIC").Post("gdAddressTemplateServices|edit|2");
             Assert.Contains("Apartments [2] (1-5)", objBrowser.Text);
             Assert.True(objBrowser.IsDisabled("ebService"));
-            objBrowser.Post("btnSave", "ebQtyItemAtAddress2", "5").Post("gdAddressTemplateServices|edit|2");
+            objBrowser.Post("btnSave", "ebQtyItemAtAddress2", "5", "chkIncInBuilderAccount", "Y").Post("gdAddressTemplateServices|edit|2");
             Assert.Contains("Apartments [5] (1-5)", objBrowser.Text);
+            objBrowser.Post("btnCancel").Post("btnGenerate");
+            Assert.Equal("True", Site.Scalar("SELECT isforbuilders FROM billing.addressservice WHERE addrkey = 2 AND serviceoptionskey = 2"));
         }
 
         [Fact]

@@ -64,7 +64,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result((long)ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Unable to retrieve grid state from arguments");
+                    res += new Result(ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Unable to retrieve grid state from arguments");
                 }
             }
 
@@ -90,7 +90,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplateServiceCollection in CompList in LoadAddressTemplateServicesToBindGrid().");
+                res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateServiceCollection in CompList in LoadAddressTemplateServicesToBindGrid().");
             }
 
             return res;
@@ -121,12 +121,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in ModifyDisplayOrderAfterReArrange().");
+                    res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in ModifyDisplayOrderAfterReArrange().");
                 }
             }
             else
             {
-                res += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplateServiceCollection in CompList in ModifyDisplayOrderAfterReArrange().");
+                res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateServiceCollection in CompList in ModifyDisplayOrderAfterReArrange().");
             }
             return res;
         }
@@ -196,7 +196,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, 0, ResultSeverity.Error, "Null Component AddressServiceCollection in GetWaterMeterAddressServices().");
+                res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Component AddressServiceCollection in GetWaterMeterAddressServices().");
             }
 
             return res;
@@ -359,7 +359,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Unable to create AddressAccountFields object in OnGenerateAccountFieldAndServices().");
+                    res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AddressAccountFields object in OnGenerateAccountFieldAndServices().");
                 }
             }
             #endregion

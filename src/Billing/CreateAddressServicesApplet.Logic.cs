@@ -43,7 +43,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					result += new Result(this, 0, ResultSeverity.Error, "Unable to create AddressGarbageField object in PopulateAddressGarbageFields().");
+					result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AddressGarbageField object in PopulateAddressGarbageFields().");
 					break;
 				}
 			}
@@ -74,7 +74,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					result += new Result(this, 0, ResultSeverity.Error, "Unable to create AddressGarbageItem object in PopulateAddressGarbageItems().");
+					result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AddressGarbageItem object in PopulateAddressGarbageItems().");
 					break;
 				}
 			}
@@ -112,7 +112,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					result += new Result(this, 0, ResultSeverity.Error, "Unable to create AddressQuantityField object in PopulateAddressQuantityFields().");
+					result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AddressQuantityField object in PopulateAddressQuantityFields().");
 					break;
 				}
 			}
@@ -143,7 +143,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					result += new Result(this, 0, ResultSeverity.Error, "Unable to create AddressQuantityItem object in PopulateAddressQuantityItems().");
+					result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AddressQuantityItem object in PopulateAddressQuantityItems().");
 					break;
 				}
 			}
@@ -203,7 +203,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					result += new Result(this, 0, ResultSeverity.Error, "Unable to create AddressService object in PopulateAddressServices().");
+					result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AddressService object in PopulateAddressServices().");
 					break;
 				}
 			}
@@ -311,7 +311,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				result += new Result(this, 1, ResultSeverity.Error, "Null Control gaAccountFieldsAndSummary (GroupArea) in ShowGenerateAccountFieldsAndServicesSummary().");
+				result += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Null Control gaAccountFieldsAndSummary (GroupArea) in ShowGenerateAccountFieldsAndServicesSummary().");
 			}
 			return result;
 		}
@@ -363,7 +363,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				result += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickAddressTemplateClear().");
+				result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickAddressTemplateClear().");
 			}
 
 			return result;
@@ -391,7 +391,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				result += new Result(this, 4, ResultSeverity.Error, "Unable to load AddressTemplate in ValidateAddressTemplateID().");
+				result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to load AddressTemplate in ValidateAddressTemplateID().");
 			}
 
 			return result;
@@ -495,7 +495,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				result += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplateService in CompList in CreateServiceField().");
+				result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in CreateServiceField().");
 			}
 
 			return result;
@@ -570,7 +570,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						result += new Result(this, 0, ResultSeverity.Error, "Unable to create object AddressTemplateGarbageField in GetAddressTemplateGarbageFieldAndItems().");
+						result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create object AddressTemplateGarbageField in GetAddressTemplateGarbageFieldAndItems().");
 					}
 				}
 			}
@@ -607,7 +607,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						result += new Result(this, 0, ResultSeverity.Error, "Unable to create object AddressTemplateQtyField in GetAddressTemplateQtyFieldsAndItems().");
+						result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create object AddressTemplateQtyField in GetAddressTemplateQtyFieldsAndItems().");
 					}
 				}
 			}

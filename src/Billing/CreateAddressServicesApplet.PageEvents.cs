@@ -54,7 +54,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickAddAddressTemplateService().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickAddAddressTemplateService().");
             }
             return result;
         }
@@ -99,17 +99,17 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickDeleteAddressTemplateService().");
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickDeleteAddressTemplateService().");
                     }
                 }
                 else
                 {
-                    result += new Result(this, 3, ResultSeverity.Error, "AddressTemplateServiceKey not found in OnClickDeleteAddressTemplateService().");
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDKey, ResultSeverity.Error, "AddressTemplateServiceKey not found in OnClickDeleteAddressTemplateService().");
                 }
             }
             else
             {
-                result += new Result(this, 1, ResultSeverity.Error, "gdAddressTemplateServices (Grid) Control not found in OnClickDeleteAddressTemplateService().");
+                result += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "gdAddressTemplateServices (Grid) Control not found in OnClickDeleteAddressTemplateService().");
             }
             return result;
         }
@@ -131,7 +131,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 3, ResultSeverity.Error, "AddressTemplateService Key not found in OnClickEditAddressTemplateService().");
+                result += new Result(this, ResultCodesApplet.NOTFOUNDKey, ResultSeverity.Error, "AddressTemplateService Key not found in OnClickEditAddressTemplateService().");
             }
             return result;
         }
@@ -154,7 +154,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickSpecifyDifferentTemplate().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickSpecifyDifferentTemplate().");
             }
             //2. Hide Account Fields and Services surrogate control (that will be used to load the different templates), hide template change prompt
             //view mod label and make the template id edit box editable
@@ -210,7 +210,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickShowAddressTemplateSection().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickShowAddressTemplateSection().");
             }
             return result;
         }
@@ -319,7 +319,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnClickLoadOrEditServiceDefinition().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnClickLoadOrEditServiceDefinition().");
             }
             return result;
         }
@@ -330,7 +330,7 @@ namespace Welririx.Billing
             result += CallChildApplet(m_MANAGESERVICEDEFINITIONAPPLETMoniker, new EventDelegate(OnSelectServiceDefinition), "Address");
             if (!result.IsSuccess)
             {
-                result += new Result(this, 4, ResultSeverity.Error, "Unable to perform operation in OnClickPopupServiceDefinition().");
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnClickPopupServiceDefinition().");
             }
             return result;
         }
@@ -379,7 +379,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnSaveAddressTemplateService().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnSaveAddressTemplateService().");
                 }
             }
             return result;
@@ -397,12 +397,12 @@ namespace Welririx.Billing
                     result += objAddrTmpltService.ServiceOptions.LoadByKey();
                     if (!result.IsSuccess)
                     {
-                        result += new Result(this, 4, ResultSeverity.Error, "Unable to load ServiceOption in OnSelectServiceDefinition().");
+                        result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to load ServiceOption in OnSelectServiceDefinition().");
                     }
                 }
                 else
                 {
-                    result += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnSelectServiceDefinition().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnSelectServiceDefinition().");
                 }
             }
             return result;
@@ -416,7 +416,7 @@ namespace Welririx.Billing
             result += ValidateServiceFieldValues(1, ref bOk, ref d_field);
             if (!result.IsSuccess)
             {
-                result += new Result(this, 4, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField1().");
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField1().");
             }
             return result;
         }
@@ -429,7 +429,7 @@ namespace Welririx.Billing
             result += ValidateServiceFieldValues(2, ref bOk, ref d_field);
             if (!result.IsSuccess)
             {
-                result += new Result(this, 4, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField2().");
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField2().");
             }
             return result;
         }
@@ -442,7 +442,7 @@ namespace Welririx.Billing
             result += ValidateServiceFieldValues(3, ref bOk, ref d_field);
             if (!result.IsSuccess)
             {
-                result += new Result(this, 4, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField3().");
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField3().");
             }
             return result;
         }
@@ -499,7 +499,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object Route in CompList in ClearBillingRoute().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object Route in CompList in ClearBillingRoute().");
             }
             
             if (result.IsSuccess)
@@ -541,7 +541,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 1, ResultSeverity.Error, "Null Control grdAddress (gridState) in GetSelectedAddresses().");
+                result += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Null Control grdAddress (gridState) in GetSelectedAddresses().");
             }
             p_iSelectedAddresses = iSelectedAddresses;
             return result;
@@ -565,7 +565,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, 1, ResultSeverity.Error, "Null Control grdAddress (Grid) in RenderAddressSelectionPage()");
+                    result += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Null Control grdAddress (Grid) in RenderAddressSelectionPage()");
                 }
             }
             return result;
@@ -584,7 +584,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 1, ResultSeverity.Error, "Child applet not found in SearchAddresses()");
+                result += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Child applet not found in SearchAddresses()");
             }
 
             if (result.IsSuccess)

@@ -52,13 +52,13 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						objRslt += new Result( this, 4, ResultSeverity.Error, "Unable to load GarbageItems in GetLengthForGarbageField()." );
+						objRslt += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to load GarbageItems in GetLengthForGarbageField()." );
 					}
 		
 				}
 				else
 				{
-					objRslt += new Result( this, 0, ResultSeverity.Error, "Unable to create GarbageItemCollection object in GetLengthForGarbageField()." );
+					objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create GarbageItemCollection object in GetLengthForGarbageField()." );
 				}
 			}
 			return objRslt;
@@ -101,13 +101,13 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						objRslt += new Result( this, 4, ResultSeverity.Error, "Unable to load QuantityItems in GetLengthForQuantityField()." );
+						objRslt += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to load QuantityItems in GetLengthForQuantityField()." );
 					}
 		
 				}
 				else
 				{
-					objRslt += new Result( this, 0, ResultSeverity.Error, "Unable to create QuantityItemCollection object in GetLengthForQuantityField()." );
+					objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create QuantityItemCollection object in GetLengthForQuantityField()." );
 				}
 			}
 			return objRslt;
@@ -175,7 +175,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				objRslt += new Result( this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in GetMaxAddressTemplateServiceKey()." );
+				objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in GetMaxAddressTemplateServiceKey()." );
 			}
 			return objRslt;
 		}
@@ -206,7 +206,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				objRslt += new Result( this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in GetMaxDisplayOrder()." );
+				objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in GetMaxDisplayOrder()." );
 			}
 			return objRslt;
 		}
@@ -254,7 +254,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					objRslt += new Result( this, 0, ResultSeverity.Error, "Unable to create AddressTemplateGarbageItem object in GetQtyAtAddressFromAddressTemplateGarbageItem()." );
+					objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateGarbageItem object in GetQtyAtAddressFromAddressTemplateGarbageItem()." );
 				}
 			}
 		
@@ -307,7 +307,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						objRslt += new Result( this, 0, ResultSeverity.Error, "Unable to create AddressTemplateQtyItem object in GetQtyAtAddressFromAddressTemplateQtyItem()." );
+						objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateQtyItem object in GetQtyAtAddressFromAddressTemplateQtyItem()." );
 					}
 				}
 		
@@ -376,7 +376,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						objRslt += new Result( this, 1, ResultSeverity.Error, "Null control gdAddressTemplateServices (GridState) in RefreshAddressTemplateServiceGrid()." );
+						objRslt += new Result( this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Null control gdAddressTemplateServices (GridState) in RefreshAddressTemplateServiceGrid()." );
 					}
 					if (objRslt.IsSuccess)
 					{
@@ -385,12 +385,12 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					objRslt += new Result( this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in RefreshAddressTemplateServiceGrid()." );
+					objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in RefreshAddressTemplateServiceGrid()." );
 				}
 			}
 			else
 			{
-				objRslt += new Result( this, 0, ResultSeverity.Error, "Null object AddressTemplateServiceCollection in CompList in RefreshAddressTemplateServiceGrid()." );
+				objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateServiceCollection in CompList in RefreshAddressTemplateServiceGrid()." );
 			}
 			return objRslt;
 		}
@@ -475,7 +475,7 @@ namespace Welririx.Billing
 							}
 							else
 							{
-								objRslt += new Result( this, 1, ResultSeverity.Error, "Unable to find Lable control named lblLoadOrEditService in RenderAddressTemplateService()." );
+								objRslt += new Result( this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Unable to find Lable control named lblLoadOrEditService in RenderAddressTemplateService()." );
 							}
 						}
 					}
@@ -491,12 +491,12 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					objRslt += new Result( this, 0, ResultSeverity.Error, "Null object AddressTemplateService in CompList in RenderAddressTemplateServicePage()." );
+					objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in RenderAddressTemplateServicePage()." );
 				}
 			}
 			else
 			{
-				objRslt += new Result( this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in RenderAddressTemplateServicePage()." );
+				objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in RenderAddressTemplateServicePage()." );
 			}
 			return objRslt;
 		}
@@ -578,12 +578,12 @@ namespace Welririx.Billing
 					} 
 					else
 					{
-						objRslt += new Result( this, 4, ResultSeverity.Error, "Unable to Load GarbageItems in RenderGarbageField()." );
+						objRslt += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to Load GarbageItems in RenderGarbageField()." );
 					}
 				}
 				else
 				{
-					objRslt += new Result( this, 0, ResultSeverity.Error, "Unable to create GarbageItemCollection object in RenderGarbageField()." );
+					objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create GarbageItemCollection object in RenderGarbageField()." );
 				}
 			}
 			return objRslt;
@@ -638,12 +638,12 @@ namespace Welririx.Billing
 							}  
 							else
 							{
-								objRslt += new Result( this, 1, ResultSeverity.Error, "Null Control gaAddrTmpltServices in RenderGarbageFieldsSection()." );
+								objRslt += new Result( this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Null Control gaAddrTmpltServices in RenderGarbageFieldsSection()." );
 							}
 						}
 						else
 						{
-							objRslt += new Result( this, 4, ResultSeverity.Error, "Unable to Swap CreateAddressServicesQuantityGarbageItems.ascx page in RenderGarbageFieldsSection()." );
+							objRslt += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to Swap CreateAddressServicesQuantityGarbageItems.ascx page in RenderGarbageFieldsSection()." );
 						}
 					}
 					else
@@ -657,12 +657,12 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					objRslt += new Result( this, 4, ResultSeverity.Error, "Unable to load GarbageFields in RenderGarbageFieldsSection()." );
+					objRslt += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to load GarbageFields in RenderGarbageFieldsSection()." );
 				}
 			}
 			else
 			{
-				objRslt += new Result( this, 0, ResultSeverity.Error, "Unable to create GarbageFieldCollection object in RenderGarbageFieldsSection()." );
+				objRslt += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create GarbageFieldCollection object in RenderGarbageFieldsSection()." );
 			}
 			return objRslt;
 		}

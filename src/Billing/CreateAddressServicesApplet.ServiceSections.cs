@@ -47,7 +47,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0L,
+                result += new Result(this, ResultCodesApplet.NULLComponent,
                     ResultSeverity.Error, "Unable to create object AddressTemplateGarbageField in RenderGarbageitem().");
             }
 
@@ -235,13 +235,13 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                result += new Result(this, 1L, ResultSeverity.Error,
+                                result += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error,
                                     "Null Control gaAddrTmpltServices in RenderQuantityFieldSection().");
                             }
                         }
                         else
                         {
-                            result += new Result(this, 4L, ResultSeverity.Error,
+                            result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                                 "Unable to swap CreateAddressServicesQuantityGarbageItems.ascx page in RenderQuantityFieldSection().");
                         }
                     }
@@ -255,13 +255,13 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, 4L, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Unable to load Quantity Fields in RenderQuantityFieldSection().");
                 }
             }
             else
             {
-                result += new Result(this, 0L,
+                result += new Result(this, ResultCodesApplet.NULLComponent,
                     ResultSeverity.Error, "Unable to create QuantityFieldCollection object in RenderQuantityFieldSection().");
             }
             return result;
@@ -346,13 +346,13 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, 4L, ResultSeverity.Error,
+                        result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                             "Unable to load QuantityItems in RenderQuantityField().");
                     }
                 }
                 else
                 {
-                    result += new Result(this, 0L,
+                    result += new Result(this, ResultCodesApplet.NULLComponent,
                         ResultSeverity.Error, "Unable to create QuantityItemCollection object in RenderQuantityField().");
                 }
 
@@ -389,7 +389,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0L,
+                result += new Result(this, ResultCodesApplet.NULLComponent,
                     ResultSeverity.Error, "Unable to create AddressTemplateQtyField in RenderQuantityItems().");
             }
 
@@ -509,7 +509,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, 1L,
+                    result += new Result(this, ResultCodesApplet.CONTROLNotFound,
                         ResultSeverity.Error, "Null Control gaAddrTmpltServices in RenderServiceFieldsSection().");
                 }
             }
@@ -633,7 +633,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, 0L, ResultSeverity.Error,
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                             "Null object AddressTemplate in CompList in SaveAddressTemplateService().");
                     }
                     if (result.IsSuccess)

@@ -163,7 +163,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0L, ResultSeverity.Error, "Null object AddressTemplateService in CompList in SetAddressTemplateService().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in SetAddressTemplateService().");
             }
             return result;
         }
@@ -375,7 +375,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0L, ResultSeverity.Error, "Null object AddressTemplate in CompList in ValidateExistingAddTempServices().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in ValidateExistingAddTempServices().");
             }
             return result;
         }
@@ -451,12 +451,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    p_objResult += new Result(this, 4L, ResultSeverity.Error, "Unable to Load ServiceOptions in ValidateServiceDefinition().");
+                    p_objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceOptions in ValidateServiceDefinition().");
                 }
             }
             else
             {
-                p_objResult += new Result(this, 0L, ResultSeverity.Error, "Unable to create ServiceOptionsCollection object in ValidateServiceDefinition().");
+                p_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create ServiceOptionsCollection object in ValidateServiceDefinition().");
             }
             return p_objResult;
         }
@@ -579,7 +579,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            p_objResult += new Result(this, 4L, ResultSeverity.Error, "Unable to load ServiceFieldValues in ValidateServiceFieldValues().");
+                            p_objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to load ServiceFieldValues in ValidateServiceFieldValues().");
                         }
                         if (p_objResult.IsSuccess && !l_bIsValid)
                         {
@@ -589,7 +589,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        p_objResult += new Result(this, 0L, ResultSeverity.Error, "Unable to create ServiceFieldValues object in ValidateServiceFieldValues().");
+                        p_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create ServiceFieldValues object in ValidateServiceFieldValues().");
                     }
                 }
                 else
@@ -605,18 +605,18 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            p_objResult += new Result(this, 4L, ResultSeverity.Error, "Unable to Load ServiceField in ValidateServiceFieldValues().");
+                            p_objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceField in ValidateServiceFieldValues().");
                         }
                     }
                     else
                     {
-                        p_objResult += new Result(this, 0L, ResultSeverity.Error, "Unable to create ServiceField object in ValidateServiceFieldValues().");
+                        p_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create ServiceField object in ValidateServiceFieldValues().");
                     }
                 }
             }
             else
             {
-                p_objResult += new Result(this, 0L, ResultSeverity.Error, "Null object AddressTemplateService in CompList in ValidateServiceFieldValues().");
+                p_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in ValidateServiceFieldValues().");
             }
             return p_objResult;
         }

@@ -271,7 +271,7 @@ namespace Welririx.Billing
                     }
                     else if (!sCurrentPage.Equals(m_ADDRESSSERVICESCOMPOUNDMETERPOPUPPage))
                     {
-                        res += new Result(this, 2, ResultSeverity.Error, "Invalid page :" + sCurrentPage + ": in InitialLoad().");
+                        res += new Result(this, ResultCodesApplet.NULLStateValue, ResultSeverity.Error, "Invalid page :" + sCurrentPage + ": in InitialLoad().");
                     }
                 }
             }
@@ -294,7 +294,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object Route in CompList in OnClickAddressSelectionAddressRoutePopup().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object Route in CompList in OnClickAddressSelectionAddressRoutePopup().");
             }
             return result;
         }
@@ -353,7 +353,7 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                res += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickAddressSelectionNext().");
+                                res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnClickAddressSelectionNext().");
                             }
 
                         }
@@ -385,7 +385,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Null object Route in CompList in OnClickAddressSelectionSearch().");
+                    res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object Route in CompList in OnClickAddressSelectionSearch().");
                 }
 
 				//Get Search Results
@@ -409,7 +409,7 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                res += new Result(this, 1, ResultSeverity.Error, "Null Control gsAddress (GridState) in OnClickAddressSelectionSearch()");
+                                res += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Null Control gsAddress (GridState) in OnClickAddressSelectionSearch()");
                             }
 
                             if (res.IsSuccess & addressSearchResult.Tables[0].Rows.Count > 0)
@@ -471,7 +471,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, 1, ResultSeverity.Error, "Null Control grdAddress (GridState) in OnClickClearAll().");
+                res += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error, "Null Control grdAddress (GridState) in OnClickClearAll().");
             }
             return res;
         }
@@ -498,7 +498,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        res += new Result(this, 0, ResultSeverity.Error, "NULL object Route in CompList in OnSelectAddressSelectionAddressRoute().");
+                        res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "NULL object Route in CompList in OnSelectAddressSelectionAddressRoute().");
                     }
                 }
             }
@@ -534,7 +534,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Null object Route in CompList in OnClickCreateMoreAddressServices().");
+                    res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object Route in CompList in OnClickCreateMoreAddressServices().");
                 }
 
             }
@@ -576,14 +576,14 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                res += new Result(this, 0, ResultSeverity.Error, "Unable to create AddressServiceCollection object in OnGenerateAccountFieldAndServices().");
+                                res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AddressServiceCollection object in OnGenerateAccountFieldAndServices().");
                             }
                         }
                     }
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnGenerateAccountFieldAndServices().");
+                    res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplate in CompList in OnGenerateAccountFieldAndServices().");
                 }
             }
             return res;
@@ -677,17 +677,17 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            res += new Result(this, 0, ResultSeverity.Error, "Null AddressServiceCollection in OnClickContinue().");
+                            res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null AddressServiceCollection in OnClickContinue().");
                         }
                     }
                     else
                     {
-                        res += new Result(this, 0, ResultSeverity.Error, "Null AddressTemplate in OnClickContinue().");
+                        res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null AddressTemplate in OnClickContinue().");
                     }
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Null Component AddressServiceCollection in OnClickContinue().");
+                    res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Component AddressServiceCollection in OnClickContinue().");
                 }
             }
             return res;

@@ -203,7 +203,7 @@ namespace Welririx.Billing
         /// <returns>Result</returns>
         private Result SetQtyAtAddressToAddressTemplateGarbageItems(ref bool p_bValidData, IAddressTemplateService p_objAddressTemplateService)
         {
-            Result p_objResult = Result.Success;
+            Result l_result = Result.Success;
             //Only execute this if this garbage field object has global garbage item children
             if (p_objAddressTemplateService.AddressTemplateGarbageFields.Count > 0)
             {
@@ -216,8 +216,7 @@ namespace Welririx.Billing
                     foreach (IAddressTemplateGarbageItem l_objAddressTemplateGarbageItem in l_objAddressTemplateGarbageField.AddressTemplateGarbageItems)
                     {
                         string l_strRange = Converter.CastToString(GetControlValueContaining("lblGarbageItemField" + l_objAddressTemplateGarbageItem.GarbageItem.GarbageItemKey));
-                        string[] l_strarrResult = new string[2];
-                        l_strarrResult = l_strRange.Substring(1, l_strRange.Length - 2).Split('-');
+                        string[] l_strarrResult = l_strRange.Substring(1, l_strRange.Length - 2).Split('-');
                         if (l_strarrResult[1] == "?")
                         {
                             l_strarrResult[1] = "9999";
@@ -238,17 +237,17 @@ namespace Welririx.Billing
                             p_bValidData = false;
                             if (l_strarrResult[1] == "9999")
                             {
-                                p_objResult += DisplayMessage(m_VALUEOUTOFRANGE, GetDecoratedName("ebGarbageItemQtyAtAddress" + l_objAddressTemplateGarbageItem.GarbageItem.GarbageItemKey), l_strarrResult[0] + " and ?");
+                                l_result += DisplayMessage(m_VALUEOUTOFRANGE, GetDecoratedName("ebGarbageItemQtyAtAddress" + l_objAddressTemplateGarbageItem.GarbageItem.GarbageItemKey), l_strarrResult[0] + " and ?");
                             }
                             else
                             {
-                                p_objResult += DisplayMessage(m_VALUEOUTOFRANGE, GetDecoratedName("ebGarbageItemQtyAtAddress" + l_objAddressTemplateGarbageItem.GarbageItem.GarbageItemKey), l_strarrResult[0] + " and " + l_strarrResult[1]);
+                                l_result += DisplayMessage(m_VALUEOUTOFRANGE, GetDecoratedName("ebGarbageItemQtyAtAddress" + l_objAddressTemplateGarbageItem.GarbageItem.GarbageItemKey), l_strarrResult[0] + " and " + l_strarrResult[1]);
                             }
                         }
                     }
                 }
             }
-            return p_objResult;
+            return l_result;
         }
 
         /// <summary>
@@ -260,7 +259,7 @@ namespace Welririx.Billing
         /// <returns>Result</returns>
         private Result SetQtyAtAddressToAddressTemplateQuantityItems(IAddressTemplateService p_objAddressTemplateService, ref bool p_bValidData)
         {
-            Result p_objResult = Result.Success;
+            Result l_result = Result.Success;
             //Only execute this if this qty field object has global qty items children
             if (p_objAddressTemplateService.AddressTemplateQuantityFields.Count > NullDefault.IntDefault)
             {
@@ -269,8 +268,7 @@ namespace Welririx.Billing
                     foreach (IAddressTemplateQtyItem l_objAddressTemplateQtyItem in l_objAddressTemplateQtyField.AddressTemplateQtyItems)
                     {
                         string l_strRange = Converter.CastToString(GetControlValueContaining("lblQtyItemRange" + l_objAddressTemplateQtyItem.QuantityItem.QuantityItemKey));
-                        string[] l_strarrResult = new string[2];
-                        l_strarrResult = l_strRange.Substring(1, l_strRange.Length - 2).Split('-');
+                        string[] l_strarrResult = l_strRange.Substring(1, l_strRange.Length - 2).Split('-');
                         if (l_strarrResult[1] == "?")
                         {
                             l_strarrResult[1] = "9999";
@@ -291,17 +289,17 @@ namespace Welririx.Billing
                             p_bValidData = false;
                             if (l_strarrResult[1] == "9999")
                             {
-                                p_objResult += DisplayMessage(m_VALUEOUTOFRANGE, GetDecoratedName("ebQtyItemAtAddress" + l_objAddressTemplateQtyItem.QuantityItem.QuantityItemKey), l_strarrResult[0] + " and ?");
+                                l_result += DisplayMessage(m_VALUEOUTOFRANGE, GetDecoratedName("ebQtyItemAtAddress" + l_objAddressTemplateQtyItem.QuantityItem.QuantityItemKey), l_strarrResult[0] + " and ?");
                             }
                             else
                             {
-                                p_objResult += DisplayMessage(m_VALUEOUTOFRANGE, GetDecoratedName("ebQtyItemAtAddress" + l_objAddressTemplateQtyItem.QuantityItem.QuantityItemKey), l_strarrResult[0] + " and " + l_strarrResult[1]);
+                                l_result += DisplayMessage(m_VALUEOUTOFRANGE, GetDecoratedName("ebQtyItemAtAddress" + l_objAddressTemplateQtyItem.QuantityItem.QuantityItemKey), l_strarrResult[0] + " and " + l_strarrResult[1]);
                             }
                         }
                     }
                 }
             }
-            return p_objResult;
+            return l_result;
         }
 
         /// <summary>
@@ -313,7 +311,7 @@ namespace Welririx.Billing
         /// <returns>Result</returns>
         private Result SetServiceFieldDefaultValues(IAddressTemplateService p_objAddressTemplateService, double[] p_dDefaultValues)
         {
-            Result p_objResult = Result.Success;
+            Result l_result = Result.Success;
             if (GetControlValueContaining("ebServiceField1") != null)
             {
                 if (Converter.CastToDouble(GetControlValueContaining("ebServiceField1")) == NullDefault.DoubleDefault)
@@ -347,7 +345,7 @@ namespace Welririx.Billing
                     p_objAddressTemplateService.ServiceField3Value = Converter.CastToDouble(GetControlValueContaining("ebServiceField3"));
                 }
             }
-            return p_objResult;
+            return l_result;
         }
 
         /// <summary>
@@ -389,42 +387,42 @@ namespace Welririx.Billing
         /// <returns>Result</returns>
         private Result ValidateServiceDefinition(IAddressTemplateService p_objAddressTemplateService, out bool p_bIsValidServiceDefinition)
         {
-            Result p_objResult = Result.Success;
+            Result l_result = Result.Success;
             p_bIsValidServiceDefinition = false;
             IServiceOptionsCollection l_objServiceOptions = NewComponent(m_SERVICEOPTIONSSMoniker, CurrentUser) as IServiceOptionsCollection;
             IList<Int32> l_lstDupSvcAllow = GetStateValue(m_SVAddressAllowsDupSvc) as List<Int32>;
             if (l_objServiceOptions != null)
             {
-                p_objResult += l_objServiceOptions.LoadServices(p_objAddressTemplateService.ServiceOptions.ServiceDefinition.Service, p_objAddressTemplateService.ServiceOptions.ServiceDistrict.Code, p_objAddressTemplateService.ServiceOptions.Class.Code);
-                if (p_objResult.IsSuccess)
+                l_result += l_objServiceOptions.LoadServices(p_objAddressTemplateService.ServiceOptions.ServiceDefinition.Service, p_objAddressTemplateService.ServiceOptions.ServiceDistrict.Code, p_objAddressTemplateService.ServiceOptions.Class.Code);
+                if (l_result.IsSuccess)
                 {
                     if (l_objServiceOptions.Count > 0)
                     {
-                        p_objResult += p_objAddressTemplateService.ServiceOptions.CopyFrom(l_objServiceOptions[0]);
-                        if (p_objResult.IsSuccess && p_objAddressTemplateService.ServiceOptions.ServiceOptionsKey > 1)
+                        l_result += p_objAddressTemplateService.ServiceOptions.CopyFrom(l_objServiceOptions[0]);
+                        if (l_result.IsSuccess && p_objAddressTemplateService.ServiceOptions.ServiceOptionsKey > 1)
                         {
                             if (p_objAddressTemplateService.ServiceOptions.ServiceDefinition.ServiceCategory == ServiceDefinitionCategory.AccountBased)
                             {
-                                p_objResult += DisplayMessage(m_ACCOUNTBASEDSERVICE, NullDefault.StringDefault, NullDefault.StringDefault);
+                                l_result += DisplayMessage(m_ACCOUNTBASEDSERVICE, NullDefault.StringDefault, NullDefault.StringDefault);
                             }
                             else
                             {
                                 bool bIsServiceAlreadyExists = false;
-                                if (p_objResult.IsSuccess)
+                                if (l_result.IsSuccess)
                                 {
-                                    p_objResult += ValidateExistingAddTempServices(p_objAddressTemplateService.ServiceOptions.ServiceOptionsKey, p_objAddressTemplateService.AddressTemplate.AddressTemplateKey, ref bIsServiceAlreadyExists);
+                                    l_result += ValidateExistingAddTempServices(p_objAddressTemplateService.ServiceOptions.ServiceOptionsKey, p_objAddressTemplateService.AddressTemplate.AddressTemplateKey, ref bIsServiceAlreadyExists);
                                 }
-                                if (p_objResult.IsSuccess)
+                                if (l_result.IsSuccess)
                                 {
                                     if (!bIsServiceAlreadyExists)
                                     {
-                                        if (p_objResult.IsSuccess)
+                                        if (l_result.IsSuccess)
                                         {
                                             p_bIsValidServiceDefinition = true;
-                                            p_objResult += RenderServiceQtyAndGarbageFieldSection(p_objAddressTemplateService);
-                                            if (p_objResult.IsSuccess && !(p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.Quantity) || p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.Garbage)))
+                                            l_result += RenderServiceQtyAndGarbageFieldSection(p_objAddressTemplateService);
+                                            if (l_result.IsSuccess && !(p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.Quantity) || p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.Garbage)))
                                             {
-                                                p_objResult += SwapView(m_QUANTITYGARBAGEFIELDUcc, PagePath + "/CreateAddressServicesBlank.ascx");
+                                                l_result += SwapView(m_QUANTITYGARBAGEFIELDUcc, PagePath + "/" + m_CREATEADDRESSSERVICESBLANKPage);
                                             }
                                         }
                                     }
@@ -432,12 +430,12 @@ namespace Welririx.Billing
                                     {
                                         if (p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.Container) || p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.ScaleMeter) || p_objAddressTemplateService.ServiceOptions.AssetType.Equals(ServiceDefinitionAssetType.CompoundMeter) || l_lstDupSvcAllow.Count == 0)
                                         {
-                                            p_objResult += DisplayMessage(m_SERVICEALREADYEXISTS, NullDefault.StringDefault, NullDefault.StringDefault);
+                                            l_result += DisplayMessage(m_SERVICEALREADYEXISTS, NullDefault.StringDefault, NullDefault.StringDefault);
                                         }
                                         else
                                         {
                                             //Allow duplicate service if service exists in the Addtemp.
-                                            p_objResult += OpenMessageBox(Strings.LoadLocalString("PromptToAddDuplicateServiceToLoad", this), CmdShowMessageBox.MessageBoxType.YesNo, new EventDelegate(OnConfirmAllowDuplicateServicesToLoad), new CmdShowMessageBox.MessageBoxButton[] { CmdShowMessageBox.MessageBoxButton.NoDefault });
+                                            l_result += OpenMessageBox(Strings.LoadLocalString("PromptToAddDuplicateServiceToLoad", this), CmdShowMessageBox.MessageBoxType.YesNo, new EventDelegate(OnConfirmAllowDuplicateServicesToLoad), new CmdShowMessageBox.MessageBoxButton[] { CmdShowMessageBox.MessageBoxButton.NoDefault });
                                         }
                                     }
                                 }
@@ -446,19 +444,19 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        p_objResult += DisplayMessage(m_SERVICEDEFNOTFOUND, NullDefault.StringDefault, NullDefault.StringDefault);
+                        l_result += DisplayMessage(m_SERVICEDEFNOTFOUND, NullDefault.StringDefault, NullDefault.StringDefault);
                     }
                 }
                 else
                 {
-                    p_objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceOptions in ValidateServiceDefinition().");
+                    l_result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceOptions in ValidateServiceDefinition().");
                 }
             }
             else
             {
-                p_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create ServiceOptionsCollection object in ValidateServiceDefinition().");
+                l_result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create ServiceOptionsCollection object in ValidateServiceDefinition().");
             }
-            return p_objResult;
+            return l_result;
         }
 
         /// <summary>
@@ -538,27 +536,27 @@ namespace Welririx.Billing
         /// <returns>Result</returns>
         private Result ValidateServiceFieldValues(int p_iServiceField, ref bool p_bIsValidValue, ref double p_dDefaultServiceField)
         {
-            Result p_objResult = Result.Success;
+            Result l_result = Result.Success;
             p_bIsValidValue = true;
-            IAddressTemplateService p_objAddressTemplateService = CompList.GetByID(m_ADDRESSTEMPLATESERVICE) as IAddressTemplateService;
-            if (p_objAddressTemplateService != null)
+            IAddressTemplateService l_objAddressTemplateService = CompList.GetByID(m_ADDRESSTEMPLATESERVICE) as IAddressTemplateService;
+            if (l_objAddressTemplateService != null)
             {
                 bool l_bIsValidate = false; Int32 l_iServiceFieldKey = NullDefault.IntDefault;
                 switch (p_iServiceField)
                 {
                     case 1:
-                        l_bIsValidate = p_objAddressTemplateService.ServiceOptions.ServiceField1.IsValidateValue;
-                        l_iServiceFieldKey = p_objAddressTemplateService.ServiceOptions.ServiceField1.ServiceFieldKey;
+                        l_bIsValidate = l_objAddressTemplateService.ServiceOptions.ServiceField1.IsValidateValue;
+                        l_iServiceFieldKey = l_objAddressTemplateService.ServiceOptions.ServiceField1.ServiceFieldKey;
                         break;
 
                     case 2:
-                        l_bIsValidate = p_objAddressTemplateService.ServiceOptions.ServiceField2.IsValidateValue;
-                        l_iServiceFieldKey = p_objAddressTemplateService.ServiceOptions.ServiceField2.ServiceFieldKey;
+                        l_bIsValidate = l_objAddressTemplateService.ServiceOptions.ServiceField2.IsValidateValue;
+                        l_iServiceFieldKey = l_objAddressTemplateService.ServiceOptions.ServiceField2.ServiceFieldKey;
                         break;
 
                     case 3:
-                        l_bIsValidate = p_objAddressTemplateService.ServiceOptions.ServiceField3.IsValidateValue;
-                        l_iServiceFieldKey = p_objAddressTemplateService.ServiceOptions.ServiceField3.ServiceFieldKey;
+                        l_bIsValidate = l_objAddressTemplateService.ServiceOptions.ServiceField3.IsValidateValue;
+                        l_iServiceFieldKey = l_objAddressTemplateService.ServiceOptions.ServiceField3.ServiceFieldKey;
                         break;
 
                     default:
@@ -572,24 +570,24 @@ namespace Welririx.Billing
                     if (l_objServiceFieldValueCollection != null)
                     {
                         l_objServiceFieldValueCollection.ServiceField = l_iServiceFieldKey;
-                        p_objResult += l_objServiceFieldValueCollection.Load();
-                        if (p_objResult.IsSuccess)
+                        l_result += l_objServiceFieldValueCollection.Load();
+                        if (l_result.IsSuccess)
                         {
-                            p_objResult += CheckServiceFieldValue(l_objServiceFieldValueCollection, Converter.CastToDouble(GetControlValueContaining("ebServiceField" + p_iServiceField)), ref l_bIsValid, ref l_strMessage);
+                            l_result += CheckServiceFieldValue(l_objServiceFieldValueCollection, Converter.CastToDouble(GetControlValueContaining("ebServiceField" + p_iServiceField)), ref l_bIsValid, ref l_strMessage);
                         }
                         else
                         {
-                            p_objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to load ServiceFieldValues in ValidateServiceFieldValues().");
+                            l_result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to load ServiceFieldValues in ValidateServiceFieldValues().");
                         }
-                        if (p_objResult.IsSuccess && !l_bIsValid)
+                        if (l_result.IsSuccess && !l_bIsValid)
                         {
                             p_bIsValidValue = false;
-                            p_objResult += DisplayMessage(m_INVALIDSERVICEFIELDVALUE, GetDecoratedName("ebServiceField" + p_iServiceField), l_strMessage);
+                            l_result += DisplayMessage(m_INVALIDSERVICEFIELDVALUE, GetDecoratedName("ebServiceField" + p_iServiceField), l_strMessage);
                         }
                     }
                     else
                     {
-                        p_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create ServiceFieldValues object in ValidateServiceFieldValues().");
+                        l_result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create ServiceFieldValues object in ValidateServiceFieldValues().");
                     }
                 }
                 else
@@ -598,27 +596,27 @@ namespace Welririx.Billing
                     if (l_objServiceField != null)
                     {
                         l_objServiceField.ServiceFieldKey = l_iServiceFieldKey;
-                        p_objResult += l_objServiceField.LoadByKey();
-                        if (p_objResult.IsSuccess)
+                        l_result += l_objServiceField.LoadByKey();
+                        if (l_result.IsSuccess)
                         {
                             p_dDefaultServiceField = l_objServiceField.DefaultValue;
                         }
                         else
                         {
-                            p_objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceField in ValidateServiceFieldValues().");
+                            l_result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceField in ValidateServiceFieldValues().");
                         }
                     }
                     else
                     {
-                        p_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create ServiceField object in ValidateServiceFieldValues().");
+                        l_result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create ServiceField object in ValidateServiceFieldValues().");
                     }
                 }
             }
             else
             {
-                p_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in ValidateServiceFieldValues().");
+                l_result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in ValidateServiceFieldValues().");
             }
-            return p_objResult;
+            return l_result;
         }
         #endregion
     }

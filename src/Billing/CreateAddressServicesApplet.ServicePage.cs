@@ -13,7 +13,7 @@ namespace Welririx.Billing
 	
 	public partial class CreateAddressServicesApplet : VisualApplet
 	{
-		# region Messages
+		#region Private Methods
 
 		 private Result GetLengthForGarbageField( IGarbageFieldCollection p_objGarbageFields, ref int p_iGarbageFieldLength, ref int p_iGarbageItemLength  )
 		
@@ -27,17 +27,17 @@ namespace Welririx.Billing
 			#endregion Local Variables
 		
 		
-			foreach( IGarbageField objGD in p_objGarbageFields)
+			foreach( IGarbageField objGF in p_objGarbageFields)
 			{
 				//Set the field label length
-				if( (objGD.Title.Length + " - ".Length + objGD.Description.Length) > p_iGarbageFieldLength)
+				if( (objGF.Title.Length + " - ".Length + objGF.Description.Length) > p_iGarbageFieldLength)
 				{
-					p_iGarbageFieldLength = objGD.Title.Length + " - ".Length + objGD.Description.Length + 20;
+					p_iGarbageFieldLength = objGF.Title.Length + " - ".Length + objGF.Description.Length + 20;
 				}
 				objGarbageItems = NewComponent( m_GARBAGEITEMSMoniker , CurrentUser ) as IGarbageItemCollection;
 				if ( objGarbageItems != null )
 				{
-					objGarbageItems.GarbageField = objGD.GarbageFieldKey; 
+					objGarbageItems.GarbageField = objGF.GarbageFieldKey; 
 					objRslt += objGarbageItems.Load();
 					if (objRslt.IsSuccess)
 					{
@@ -279,11 +279,11 @@ namespace Welririx.Billing
 			//Get the qty at address
 			if (p_iQuantityItemKey > NullDefault.IntDefault)
 			{
-				foreach( IAddressTemplateQtyItem objATG in p_objAddressTemplateQtyField.AddressTemplateQtyItems)
+				foreach( IAddressTemplateQtyItem objATQ in p_objAddressTemplateQtyField.AddressTemplateQtyItems)
 				{
-					if (objATG.QuantityItem.QuantityItemKey == p_iQuantityItemKey)
+					if (objATQ.QuantityItem.QuantityItemKey == p_iQuantityItemKey)
 					{
-						p_iQtyAtAddress = objATG.QuantityAtAddress;
+						p_iQtyAtAddress = objATQ.QuantityAtAddress;
 						blnFound = true;
 						break;
 					} 
@@ -296,11 +296,11 @@ namespace Welririx.Billing
 					if ( objNewATQ != null )
 					{
 						objNewATQ.QuantityItem.QuantityItemKey = p_iQuantityItemKey;
-						foreach (IAddressTemplateQtyField objATGField in p_objAddressTemplateService.AddressTemplateQuantityFields)
+						foreach (IAddressTemplateQtyField objATQField in p_objAddressTemplateService.AddressTemplateQuantityFields)
 						{
-							if (objATGField.QuantityField.QuantityFieldKey == p_iQtyFieldKey )
+							if (objATQField.QuantityField.QuantityFieldKey == p_iQtyFieldKey )
 							{
-								objRslt += objATGField.AddressTemplateQtyItems.Add( objNewATQ );
+								objRslt += objATQField.AddressTemplateQtyItems.Add( objNewATQ );
 								break;
 							}
 						}
@@ -519,11 +519,11 @@ namespace Welririx.Billing
 		
 			#endregion Local Variables
 		
-			foreach( IGarbageField objGD in p_objGarbageFields)
+			foreach( IGarbageField objGF in p_objGarbageFields)
 			{
 				intIndex = 1;
 				intContentPos = NullDefault.IntDefault;
-				strGFkey = Converter.CastToString(objGD.GarbageFieldKey);
+				strGFkey = Converter.CastToString(objGF.GarbageFieldKey);
 				
 				objGARecurrence = new GroupArea();
 				objGARecurrence.ID = "gaGarbageFieldT" + strGFkey;
@@ -534,13 +534,13 @@ namespace Welririx.Billing
 				if (objRslt.IsSuccess)
 				{
 					p_dgAddrTmpltServices.SetParent("ttGarbageField" + strGFkey);
-					if ( objGD.Description.Equals( NullDefault.StringDefault ) )
+					if ( objGF.Description.Equals( NullDefault.StringDefault ) )
 					{
-						objRslt += p_dgAddrTmpltServices.AddLabel("lblGarbageField" + strGFkey, objGD.Title , NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.TopLeft, false, NullDefault.IntDefault, objGD.Title, true );
+						objRslt += p_dgAddrTmpltServices.AddLabel("lblGarbageField" + strGFkey, objGF.Title , NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.TopLeft, false, NullDefault.IntDefault, objGF.Title, true );
 					}
 					else
 					{
-						objRslt += p_dgAddrTmpltServices.AddLabel("lblGarbageField" + strGFkey, objGD.Title + " - " + objGD.Description , NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.TopLeft, false, NullDefault.IntDefault, objGD.Title + " - " + objGD.Description, true );
+						objRslt += p_dgAddrTmpltServices.AddLabel("lblGarbageField" + strGFkey, objGF.Title + " - " + objGF.Description , NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.TopLeft, false, NullDefault.IntDefault, objGF.Title + " - " + objGF.Description, true );
 					}
 				}
 				intIndex++;
@@ -555,7 +555,7 @@ namespace Welririx.Billing
 				objGarbageItems = NewComponent( m_GARBAGEITEMSMoniker, CurrentUser ) as IGarbageItemCollection;
 				if ( objGarbageItems != null )
 				{
-					objGarbageItems.GarbageField = objGD.GarbageFieldKey; 
+					objGarbageItems.GarbageField = objGF.GarbageFieldKey; 
 					objRslt += objGarbageItems.Load();
 					if ( objRslt.IsSuccess )
 					{
@@ -563,17 +563,17 @@ namespace Welririx.Billing
 						{
 							//Add the contents field 
 							intContentIndex = 2;			
-							objRslt += p_dgAddrTmpltServices.AddTextTemplate("ttGarbageFieldContent" + strGFkey, "{img:Billing\\Create Address Services\\Bullet2.gif} {0}", (("Contents - ".Length + objGD.Contents.Length) * 9), false, intContentIndex, intContentPos );
+							objRslt += p_dgAddrTmpltServices.AddTextTemplate("ttGarbageFieldContent" + strGFkey, "{img:Billing\\Create Address Services\\Bullet2.gif} {0}", (("Contents - ".Length + objGF.Contents.Length) * 9), false, intContentIndex, intContentPos );
 							if (objRslt.IsSuccess)
 							{
 								p_dgAddrTmpltServices.SetParent("ttGarbageFieldContent" + strGFkey);
-								p_dgAddrTmpltServices.AddLabel("lblGarbageFieldContent" + strGFkey, "Contents - " + objGD.Contents, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.TopLeft, false, NullDefault.IntDefault, objGD.Contents, true );
+								p_dgAddrTmpltServices.AddLabel("lblGarbageFieldContent" + strGFkey, "Contents - " + objGF.Contents, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.TopLeft, false, NullDefault.IntDefault, objGF.Contents, true );
 							}
 							intContentPos++;
 							
 							p_dgAddrTmpltServices.SetParent("gaGarbageField" + strGFkey);
 		
-							objRslt += RenderGarbageitem ( p_dgAddrTmpltServices, objGarbageItems , objGD, p_iGarbageItemLength, intContentPos, p_objAddressTemplateService  );
+							objRslt += RenderGarbageItem ( p_dgAddrTmpltServices, objGarbageItems , objGF, p_iGarbageItemLength, intContentPos, p_objAddressTemplateService  );
 						}
 					} 
 					else
@@ -615,7 +615,7 @@ namespace Welririx.Billing
 				{
 					if ( objGarbageFields.Count > 0)
 					{
-						objRslt += SwapView( m_QUANTITYGARBAGEFIELDUcc, PagePath + "/CreateAddressServicesQuantityGarbageItems.ascx" );
+						objRslt += SwapView( m_QUANTITYGARBAGEFIELDUcc, PagePath + "/" + m_CREATEADDRESSSERVICESADDRESSTEMPLATEQUANTITYITEMASCX );
 						if (objRslt.IsSuccess)
 						{
 							objGAGarbageQuantityField = FindControl( m_GARBAGEQUANTITYFIELDGroupArea ) as GroupArea;
@@ -651,7 +651,7 @@ namespace Welririx.Billing
 						
 						if ( p_objAddressTemplateService.AddressTemplateServiceKey <= 1 )
 						{
-							objRslt += SwapView( m_QUANTITYGARBAGEFIELDUcc, PagePath + "/CreateAddressServicesBlank.ascx" );
+							objRslt += SwapView( m_QUANTITYGARBAGEFIELDUcc, PagePath + "/" + m_CREATEADDRESSSERVICESBLANKPage );
 						}
 					}
 				}
@@ -666,6 +666,6 @@ namespace Welririx.Billing
 			}
 			return objRslt;
 		}
-		#endregion  Messages
+		#endregion Private Methods
 	}
 }

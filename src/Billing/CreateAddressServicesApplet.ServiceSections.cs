@@ -10,7 +10,7 @@ using Welririx.UI.Web.Controls;
 namespace Welririx.Billing
 {
     /// <summary>
-    /// This class handles all the bl
+    /// This class handles all the business logic of the Create Address Services pages.
     /// </summary>    
     public partial class CreateAddressServicesApplet : VisualApplet
     {
@@ -27,7 +27,7 @@ namespace Welririx.Billing
         /// <param name="p_iGarbageItemCtrlRowPosition">The control row position.</param>
         /// <param name="p_objAddressTemplateService">AddressTemplateService Object</param>
         /// <returns>Result object</returns>
-        private Result RenderGarbageitem(DynamicGUI p_dgAddrTmpltServices, IGarbageItemCollection p_objGarbageItems,
+        private Result RenderGarbageItem(DynamicGUI p_dgAddrTmpltServices, IGarbageItemCollection p_objGarbageItems,
             IGarbageField p_objGarbageField, int p_iGarbageItemLength, int p_iGarbageItemCtrlRowPosition,
             IAddressTemplateService p_objAddressTemplateService)
         {
@@ -48,7 +48,7 @@ namespace Welririx.Billing
             else
             {
                 result += new Result(this, ResultCodesApplet.NULLComponent,
-                    ResultSeverity.Error, "Unable to create object AddressTemplateGarbageField in RenderGarbageitem().");
+                    ResultSeverity.Error, "Unable to create object AddressTemplateGarbageField in RenderGarbageItem().");
             }
 
             if (result.IsSuccess)
@@ -191,9 +191,7 @@ namespace Welririx.Billing
             }
             return result;
         }
-        #endregion
 
-        #region Private Methods
         /// <summary>
         /// This method draws the quantity fields section on the page.
         /// </summary>
@@ -212,7 +210,7 @@ namespace Welririx.Billing
                 {
                     if (colQuantityFields.Count > 0)
                     {
-                        result += SwapView(m_QUANTITYGARBAGEFIELDUcc, PagePath + "/CreateAddressServicesQuantityGarbageItems.ascx");
+                        result += SwapView(m_QUANTITYGARBAGEFIELDUcc, PagePath + "/" + m_CREATEADDRESSSERVICESADDRESSTEMPLATEQUANTITYITEMASCX);
                         if (result.IsSuccess)
                         {
                             GroupArea objGroupArea = FindControl(m_GARBAGEQUANTITYFIELDGroupArea) as GroupArea;
@@ -249,7 +247,7 @@ namespace Welririx.Billing
                     {
                         if (p_objAddressTemplateService.AddressTemplateServiceKey <= 1)
                         {
-                            result += SwapView(m_QUANTITYGARBAGEFIELDUcc, PagePath + "/CreateAddressServicesBlank.ascx");
+                            result += SwapView(m_QUANTITYGARBAGEFIELDUcc, PagePath + "/" + m_CREATEADDRESSSERVICESBLANKPage);
                         }
                     }
                 }
@@ -424,7 +422,7 @@ namespace Welririx.Billing
 
                     strQuantityMaxValue = (Converter.CastToString(objQuantityItem.MaximumQuantity) == "0")
                         ? "99999" : Converter.CastToString(objQuantityItem.MaximumQuantity);
-                    strQuantityMinValue = Converter.CastToString(objQuantityItem.MinumumQuantity);
+                    strQuantityMinValue = Converter.CastToString(objQuantityItem.MinimumQuantity);
 
                     if (p_objAddressTemplateService.AddressTemplateServiceKey > 1)
                     {
@@ -474,7 +472,7 @@ namespace Welririx.Billing
                         }
                         p_dgAddrTmpltServices.SetParent("gaQtyField" + p_sQtyFieldKey);
                         result += p_dgAddrTmpltServices.AddLabel("lblQtyItemRange" + strQuantityItemKey,
-                            string.Concat("<font color=red>(", Converter.CastToString(objQuantityItem.MinumumQuantity),
+                            string.Concat("<font color=red>(", Converter.CastToString(objQuantityItem.MinimumQuantity),
                                 "-", strTitle, ")</font>"),
                             true, NullDefault.StringDefault, NullDefault.StringDefault, true, 50, iControlColPosition, p_iQtyItemCtrlRowPosition);
 
@@ -494,7 +492,7 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
 
-            result += SwapView(m_SERVICEFIELDUcc, PagePath + "/CreateAddressServicesServiceField.ascx");
+            result += SwapView(m_SERVICEFIELDUcc, PagePath + "/" + m_CREATEADDRESSSERVICESSERVICEFIELDASCX);
             if (result.IsSuccess)
             {
                 GroupArea objGroupArea = FindControl(m_SERVICEFIELDGroupArea) as GroupArea;
@@ -580,29 +578,29 @@ namespace Welririx.Billing
                     {
                         if (p_objAddressTemplateService.AddressTemplateServiceKey == 1)
                         {
-                            IAddressTemplateService objAddressTemplateService1 = NewComponent(m_ADDRESSTEMPLATESERVICEMoniker,
+                            IAddressTemplateService objNewAddressTemplateService = NewComponent(m_ADDRESSTEMPLATESERVICEMoniker,
                                     CurrentUser) as IAddressTemplateService;
-                            if (objAddressTemplateService1 != null)
+                            if (objNewAddressTemplateService != null)
                             {
-                                result += objAddressTemplateService1.CopyFrom(p_objAddressTemplateService);
+                                result += objNewAddressTemplateService.CopyFrom(p_objAddressTemplateService);
                             }
                             // Get new key.
                             int iNewKey;
                             result += GetMaxAddressTemplateServiceKey(out iNewKey);
-                            objAddressTemplateService1.AddressTemplateServiceKey = iNewKey;
+                            objNewAddressTemplateService.AddressTemplateServiceKey = iNewKey;
                             if (result.IsSuccess)
                             {
-                                result += GetAddressTemplateGarbageFieldsAndItems(objAddressTemplateService1,
+                                result += GetAddressTemplateGarbageFieldsAndItems(objNewAddressTemplateService,
                                     p_objAddressTemplateService.AddressTemplateGarbageFields);
                                 if (result.IsSuccess)
                                 {
-                                    result += GetAddressTemplateQtyFieldsAndItems(objAddressTemplateService1,
+                                    result += GetAddressTemplateQtyFieldsAndItems(objNewAddressTemplateService,
                                         p_objAddressTemplateService.AddressTemplateQuantityFields);
                                 }
                             }
                             if (result.IsSuccess)
                             {
-                                result += objAddressTemplate.AddressTemplateServices.Add(objAddressTemplateService1);
+                                result += objAddressTemplate.AddressTemplateServices.Add(objNewAddressTemplateService);
                             }
                         }
                         else

@@ -23,7 +23,7 @@ namespace Welririx.Billing
         int QuantityItemKey { get; set; }
         string Title { get; set; }
         string Description { get; set; }
-        int MinumumQuantity { get; set; }
+        int MinimumQuantity { get; set; }
         int MaximumQuantity { get; set; }
         int DefaultQuantity { get; set; }
     }
@@ -92,7 +92,7 @@ namespace Welririx.Billing
         public int QuantityItemKey { get; set; }
         public string Title { get; set; } = NullDefault.StringDefault;
         public string Description { get; set; } = NullDefault.StringDefault;
-        public int MinumumQuantity { get; set; }
+        public int MinimumQuantity { get; set; }
         public int MaximumQuantity { get; set; }
         public int DefaultQuantity { get; set; }
     }
@@ -103,7 +103,7 @@ namespace Welririx.Billing
 
         public Result Load()
         {
-            return LoadItems("SELECT quantityitemkey, title, description, minimumquantity AS minumumquantity, maximumquantity, defaultquantity "
+            return LoadItems("SELECT quantityitemkey, title, description, minimumquantity, maximumquantity, defaultquantity "
                 + "FROM billing.quantityitem WHERE quantityfieldkey = @p0 ORDER BY quantityitemkey", QuantityField);
         }
     }

@@ -24,8 +24,6 @@ namespace Welririx.Billing
             public const long FAILEDOperation = 4L;
         }
 
-		//Private Methods here
-
         #region Private Methods
         private Result DisplayMessage(string p_sMsgID, string p_strControlID, string p_sMessageValues)
         {

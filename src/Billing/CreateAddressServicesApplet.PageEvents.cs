@@ -14,19 +14,6 @@ namespace Welririx.Billing
 {
     public partial class CreateAddressServicesApplet : VisualApplet
     {
-        #region Constants
-
-
-        //Data Components:
-        //Associate ADDRESS TEMPLATE SERVICE SCREEN CONSTANTS
-
-        //Page Validation
-        //Controls:
-        //Select Address Page
-        //Route Edit Box
-        //SessionVariables:
-        #endregion
-
         #region Methods
 
         #region ACCOUNT FIELDS AND SERVICES SECTION
@@ -139,8 +126,8 @@ namespace Welririx.Billing
         public Result OnClickPopupAddressTemplateIDs()
         {
             Result result = Result.Success;
-            string iTemplateId = Converter.CastToString(GetControlValueContaining(m_TEMPLATEIDEditBox));
-            result += CallChildApplet(m_ADDRESSTEMPLATETEMPLATEIDSEARCHAPPLETMoniker, new EventDelegate(OnCloseAddressTemplateID), iTemplateId);
+            string strTemplateId = Converter.CastToString(GetControlValueContaining(m_TEMPLATEIDEditBox));
+            result += CallChildApplet(m_ADDRESSTEMPLATETEMPLATEIDSEARCHAPPLETMoniker, new EventDelegate(OnCloseAddressTemplateID), strTemplateId);
             return (result);
         }
 
@@ -160,7 +147,7 @@ namespace Welririx.Billing
             //view mod label and make the template id edit box editable
             if (result.IsSuccess)
             {
-                result += SwapView(m_ACCOUNTFIELDSANDSERVICESUcc, PagePath + "/" + "CreateAddressServicesBlank.ascx");
+                result += SwapView(m_ACCOUNTFIELDSANDSERVICESUcc, PagePath + "/" + m_CREATEADDRESSSERVICESBLANKPage);
             }
             if (result.IsSuccess)
             {
@@ -187,7 +174,7 @@ namespace Welririx.Billing
                     result += ValidateAddressTemplateID(objAddressTemplate);
                     if (objAddressTemplate.AddressTemplateKey > 1)
                     {
-                        result += SwapView(m_ACCOUNTFIELDSANDSERVICESUcc, PagePath + "/" + "CreateAddressServicesAccountFields.ascx");
+                        result += SwapView(m_ACCOUNTFIELDSANDSERVICESUcc, PagePath + "/" + m_CREATEADDRESSSERVICESACCOUNTFIELDSANDSERVICESASCXPage);
                         //2. Show/Hide Labels
                         if (result.IsSuccess)
                         {
@@ -658,12 +645,12 @@ namespace Welririx.Billing
 				if (strRouteID.Length > 0)
 				{
 					bool bSearch = false;
-					Result result1 = Result.Success;
+					Result objLoadResult = Result.Success;
 					if (strRouteID.IndexOf('%')<0)
-						result1 += p_objRoute.LoadByID();
+						objLoadResult += p_objRoute.LoadByID();
 					else
 						bSearch = true;
-					if ((!result1.IsSuccess) || (result1.IsNoDataFound == true) || (bSearch == true))
+					if ((!objLoadResult.IsSuccess) || (objLoadResult.IsNoDataFound == true) || (bSearch == true))
 					{
 						p_objRoute.RouteKey = -1;
 						result += this.Page.AddCommand(new  CmdSetFocus(m_ROUTEIDEditbox));

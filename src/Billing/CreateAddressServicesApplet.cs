@@ -493,7 +493,7 @@ namespace Welririx.Billing
                     IRoute oAdrsRoute = CompList.GetByID(m_ROUTE) as IRoute;
                     if (oAdrsRoute != null)
                     {
-                        oAdrsRoute.RouteKey = Converter.CastToInt(Converter.CastToString(aSelectedRow.Cells["Route.RouteKey"].Value));
+                        oAdrsRoute.RouteKey = Converter.CastToInt(aSelectedRow.Cells["Route.RouteKey"].Value);
                         res += oAdrsRoute.LoadByKey();
                     }
                     else

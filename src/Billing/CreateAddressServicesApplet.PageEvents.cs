@@ -331,12 +331,12 @@ namespace Welririx.Billing
                 if (null != objAddrTmpltService)
                 {
                     bool bOk = true;
-                    double[] d_field = new double[3];
+                    double[] dDefaultValues = new double[3];
                     for (int icount = 1; icount <= 3; icount++)
                     {
                         if (null != GetControlValueContaining(string.Concat("ebServiceField", icount)))
                         {
-                            result += ValidateServiceFieldValues(icount, ref bOk, ref d_field[icount - 1]);
+                            result += ValidateServiceFieldValues(icount, ref bOk, ref dDefaultValues[icount - 1]);
                         }
                         if ((!result.IsSuccess) || (!bOk))
                             break;
@@ -354,12 +354,12 @@ namespace Welririx.Billing
                                 }
                                 else
                                 {
-                                    result += SaveAddressTemplateService(objAddrTmpltService, d_field);
+                                    result += SaveAddressTemplateService(objAddrTmpltService, dDefaultValues);
                                 }
                             }
                             else
                             {
-                                result += SaveAddressTemplateService(objAddrTmpltService, d_field);
+                                result += SaveAddressTemplateService(objAddrTmpltService, dDefaultValues);
                             }
                         }
                     }
@@ -399,8 +399,8 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
             bool bOk = true;
-            double d_field = NullDefault.DoubleDefault;
-            result += ValidateServiceFieldValues(1, ref bOk, ref d_field);
+            double dDefaultValue = NullDefault.DoubleDefault;
+            result += ValidateServiceFieldValues(1, ref bOk, ref dDefaultValue);
             if (!result.IsSuccess)
             {
                 result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField1().");
@@ -411,9 +411,9 @@ namespace Welririx.Billing
         public Result OnTextChangeServiceField2()
         {
             Result result = Result.Success;
-            double d_field = NullDefault.DoubleDefault;
+            double dDefaultValue = NullDefault.DoubleDefault;
             bool bOk = true;
-            result += ValidateServiceFieldValues(2, ref bOk, ref d_field);
+            result += ValidateServiceFieldValues(2, ref bOk, ref dDefaultValue);
             if (!result.IsSuccess)
             {
                 result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField2().");
@@ -424,9 +424,9 @@ namespace Welririx.Billing
         public Result OnTextChangeServiceField3()
         {
             Result result = Result.Success;
-            double d_field = NullDefault.DoubleDefault;
+            double dDefaultValue = NullDefault.DoubleDefault;
             bool bOk = true;
-            result += ValidateServiceFieldValues(3, ref bOk, ref d_field);
+            result += ValidateServiceFieldValues(3, ref bOk, ref dDefaultValue);
             if (!result.IsSuccess)
             {
                 result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField3().");
@@ -537,9 +537,9 @@ namespace Welririx.Billing
         private Result RenderAddressSelectionPage()
         {
             Result result = Result.Success;
-            object sp_SelectedAddressKeys = this.GetStateValue(m_SVSelectedAddressKeys);
+            object objSelectedAddressKeys = this.GetStateValue(m_SVSelectedAddressKeys);
             // If first time through, clear the address search controls to prevent stale data
-            if (null == sp_SelectedAddressKeys)
+            if (null == objSelectedAddressKeys)
             {
                 result += ClearAddressSearch(false);
             }
@@ -548,7 +548,7 @@ namespace Welririx.Billing
                 Grid gAddress = FindControl(m_ADDRESSGrid) as Grid;
                 if (null != gAddress)
                 {
-                    result += SetPreviousAddressSearchInfo(gAddress, sp_SelectedAddressKeys as ArrayList);
+                    result += SetPreviousAddressSearchInfo(gAddress, objSelectedAddressKeys as ArrayList);
                 }
                 else
                 {

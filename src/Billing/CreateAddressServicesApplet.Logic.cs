@@ -183,7 +183,6 @@ namespace Welririx.Billing
 					objAddressService.ConsumptionPercentage = objAddressTemplateService.ConsumptionPercentage;
 					objAddressService.ImperviousPercentage = objAddressTemplateService.ImperviousPercentage;
                     objAddressService.IsForOwners = objAddressTemplateService.ServiceOptions.IsForOwners;
-                    objAddressService.IsForBuilders = objAddressTemplateService.IsForBuilders;
                     objAddressService.IsForTenants = objAddressTemplateService.ServiceOptions.IsForTenants;
 					//don't copy over timestamps
 

@@ -567,7 +567,7 @@ namespace Welririx.Billing
 							if (objRslt.IsSuccess)
 							{
 								p_dgAddrTmpltServices.SetParent("ttGarbageFieldContent" + strGFkey);
-								p_dgAddrTmpltServices.AddLabel("lblGarbageFieldContent" + strGFkey, "Contents - " + objGF.Contents, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.TopLeft, false, NullDefault.IntDefault, objGF.Contents, true );
+								objRslt += p_dgAddrTmpltServices.AddLabel("lblGarbageFieldContent" + strGFkey, "Contents - " + objGF.Contents, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.TopLeft, false, NullDefault.IntDefault, objGF.Contents, true );
 							}
 							intContentPos++;
 							

@@ -584,12 +584,17 @@ namespace Welririx.Billing
                             {
                                 result += objNewAddressTemplateService.CopyFrom(p_objAddressTemplateService);
                             }
+                            else
+                            {
+                                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                                    "Unable to create AddressTemplateService object in SaveAddressTemplateService().");
+                            }
                             // Get new key.
                             int iNewKey;
                             result += GetMaxAddressTemplateServiceKey(out iNewKey);
-                            objNewAddressTemplateService.AddressTemplateServiceKey = iNewKey;
                             if (result.IsSuccess)
                             {
+                                objNewAddressTemplateService.AddressTemplateServiceKey = iNewKey;
                                 result += GetAddressTemplateGarbageFieldsAndItems(objNewAddressTemplateService,
                                     p_objAddressTemplateService.AddressTemplateGarbageFields);
                                 if (result.IsSuccess)
